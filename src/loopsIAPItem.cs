@@ -1,0 +1,11 @@
+using UnityEngine;
+using UnityEngine.UI;
+using SIS;
+
+/// <summary>
+/// Shop item that adds a background image.
+/// </summary>
+public class LoopsIAPItem : IAPItem {
+
+    public Image backSprite;
+}
