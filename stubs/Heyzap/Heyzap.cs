@@ -1,0 +1,51 @@
+// Stand-in for the Heyzap ad network: no ad is shown. Fetch makes a rewarded video available and
+// Show plays it and reports it complete to the display listener; banners and interstitials print.
+using UnityEngine;
+
+namespace Heyzap
+{
+    public static class HeyzapAds
+    {
+        public static void Start(string publisherId, int options) => Debug.Log("Heyzap: started");
+    }
+
+    public static class HZIncentivizedAd
+    {
+        public delegate void AdDisplayListener(string state, string tag);
+
+        static AdDisplayListener _listener;
+        static bool _available;
+
+        public static void SetDisplayListener(AdDisplayListener listener) => _listener = listener;
+
+        public static void Fetch() => _available = true;
+
+        public static bool IsAvailable() => _available;
+
+        public static void Show()
+        {
+            if (!_available) return;
+            _available = false;
+            Debug.Log("Heyzap: rewarded video played");
+            _listener?.Invoke("incentivized_result_complete", "default");
+        }
+    }
+
+    public class HZBannerShowOptions
+    {
+        public const string POSITION_BOTTOM = "bottom";
+        public string Position;
+    }
+
+    public static class HZBannerAd
+    {
+        public static void ShowWithOptions(HZBannerShowOptions options) => Debug.Log("Heyzap: banner shown at the " + options.Position);
+        public static void Hide() => Debug.Log("Heyzap: banner hidden");
+        public static void Destroy() => Debug.Log("Heyzap: banner removed");
+    }
+
+    public static class HZInterstitialAd
+    {
+        public static void Show() => Debug.Log("Heyzap: interstitial shown");
+    }
+}
