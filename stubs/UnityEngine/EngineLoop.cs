@@ -36,7 +36,6 @@ namespace UnityEngine
             }
 
             Time.deltaTime = FrameTime * Time.timeScale;
-            Time.time += Time.deltaTime;
             foreach (var mb in Live())
             {
                 if (mb.started || !mb.isActiveAndEnabled) continue;
@@ -50,6 +49,7 @@ namespace UnityEngine
                 if (a.enabled) a.Tick(Time.deltaTime);
             Input.EndFrame();
             DestroyPending();
+            Time.time += Time.deltaTime;
         }
 
         public static void Run(float seconds)
