@@ -46,6 +46,22 @@ public static class Program
             case "show":
                 Show();
                 return true;
+            case "tap":
+                Input.SetTouch(true);
+                EngineLoop.Frame();
+                Input.SetTouch(false);
+                EngineLoop.Frame();
+                return true;
+            case "hold":
+                Input.SetTouch(true);
+                EngineLoop.Run(float.Parse(words[1], CultureInfo.InvariantCulture));
+                Input.SetTouch(false);
+                EngineLoop.Frame();
+                return true;
+            case "pause":
+            case "resume":
+                EngineLoop.Pause(words[0] == "pause");
+                return true;
         }
         return false;
     }

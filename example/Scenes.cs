@@ -280,7 +280,9 @@ public static class Scenes
         Label("Leaderboard", t, "Leaderboard");
         Label("Achievements", t, "Achievements");
         Label("Options", t, "Options");
+        // Tagged Ignore: the intro leaves what the scripts switch on and off themselves alone.
         script.EveryplayButton = Label("Replays", t, "Replays").gameObject;
+        script.EveryplayButton.tag = "Ignore";
         script.Hand = Picture("Hand", t).rectTransform;
         var hint = Picture("TapHint", t);
         menu.AddComponent<flash>().Flash = hint.rectTransform;
@@ -316,21 +318,21 @@ public static class Scenes
             script.Loops[i] = Label("Loops", l, "0");
             script.Best[i] = Label("Best", l, "");
             script.Bestobj[i] = script.Best[i].gameObject;
-            var stats = Ui("Stats", l);
+            var stats = Ui("Stats", l, tag: "Ignore");
             script.stats[i] = stats;
             Label("StatNames", stats.transform, "Continues\nBest streak\nJumps\nSpeed");
             script.statResults[i] = Label("StatResults", stats.transform, "");
-            script.ReplayHolder[i] = Picture("ReplayHolder", l).rectTransform;
+            script.ReplayHolder[i] = Ignored(Picture("ReplayHolder", l)).rectTransform;
             script.ReplayButton[i] = Label("WatchReplay", script.ReplayHolder[i], "Watch replay").gameObject;
-            script.PortraitOverlay[i] = Picture("ReplayOverlay", l).rectTransform;
+            script.PortraitOverlay[i] = Ignored(Picture("ReplayOverlay", l)).rectTransform;
             Label("Rerun", l, "Rerun");
             Label("Home", l, "Home");
             Label("Share", l, "Share");
             Label("Leaderboard", l, "Leaderboard");
             Label("Shop", l, "Shop");
             Label("Options", l, "Options");
-            script.AudioOn[i] = Picture("AudioOn", l);
-            script.AudioOff[i] = Picture("AudioOff", l);
+            script.AudioOn[i] = Ignored(Picture("AudioOn", l));
+            script.AudioOff[i] = Ignored(Picture("AudioOff", l));
         }
         script.Vertical = layouts[0];
         script.Horizontal = layouts[1];
@@ -347,6 +349,13 @@ public static class Scenes
         script.CongratsMessage = congrats.gameObject;
         script.CongratsDarken = Picture("CongratsDarken", t, false).gameObject;
         return panel;
+    }
+
+    /// <summary>Tagged Ignore: the intro leaves what the scripts switch on and off themselves alone.</summary>
+    static T Ignored<T>(T part) where T : Component
+    {
+        part.gameObject.tag = "Ignore";
+        return part;
     }
 
     static GameObject ContinuePanel()
