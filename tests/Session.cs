@@ -24,6 +24,7 @@ public sealed class Session : IDisposable
     public void Restart(Action<string> before = null)
     {
         EngineLoop.Reset();
+        UnityEngine.Random.InitState(7);
         before?.Invoke(_prefs);
         Scenes.Looper();
     }
@@ -32,7 +33,42 @@ public sealed class Session : IDisposable
 
     public void Run(float seconds) => EngineLoop.Run(seconds);
 
+    /// <summary>Runs frames until the condition holds, for at most that many seconds.</summary>
+    public void RunUntil(Func<bool> condition, float seconds)
+    {
+        for (int i = 0; i < seconds * 60 && !condition(); i++) EngineLoop.Frame();
+    }
+
     public void Move(string move) => Program.Play(move);
+
+    /// <summary>Waits out the intro and presses Start on the menu.</summary>
+    public void StartRun()
+    {
+        Run(8);
+        Move("click MenuUIManager.Start_OnClick");
+        Run(0.2f);
+    }
+
+    /// <summary>Puts the runner at that distance along the track.</summary>
+    public void PlaceAt(float z)
+    {
+        var t = GameManager.Instance.player.transform;
+        t.position = new Vector3(t.position.x, t.position.y, z);
+    }
+
+    /// <summary>Puts the runner just before the gate and runs until it has passed it.</summary>
+    public void Lap()
+    {
+        PlaceAt(19.5f);
+        Run(0.1f);
+    }
+
+    /// <summary>The block set that this run drops.</summary>
+    public GameObject[] Blocks()
+    {
+        var d = GameManager.Instance.dropper;
+        return d.BlocksObjs[0].activeSelf ? d.Blocks : d.Blocks1;
+    }
 
     public Text Text(string name) =>
         UnityEngine.Object.FindObjectsOfType<Text>().FirstOrDefault(t => t.gameObject.name == name);

@@ -110,6 +110,19 @@ public static class LeanTween
             return v => set(Vector3.LerpUnclamped(from, to, v));
         });
 
+    /// <summary>Tweens one axis of a vector, leaving the others to whatever else moves them.</summary>
+    static LTDescr Axis(GameObject target, float time, int axis, Func<Vector3> get, Action<Vector3> set, float to) =>
+        Add(target, time, () =>
+        {
+            var from = get()[axis];
+            return v =>
+            {
+                var current = get();
+                current[axis] = from + (to - from) * v;
+                set(current);
+            };
+        });
+
     static LTDescr Tint(GameObject target, float time, Func<Color, Color> end)
     {
         var graphic = target.GetComponent<Graphic>();
@@ -130,13 +143,13 @@ public static class LeanTween
         Vector(go, time, () => go.transform.localPosition, v => go.transform.localPosition = v, _ => to);
 
     public static LTDescr moveLocalY(GameObject go, float to, float time) =>
-        Vector(go, time, () => go.transform.localPosition, v => go.transform.localPosition = v, f => new Vector3(f.x, to, f.z));
+        Axis(go, time, 1, () => go.transform.localPosition, v => go.transform.localPosition = v, to);
 
     public static LTDescr moveLocalZ(GameObject go, float to, float time) =>
-        Vector(go, time, () => go.transform.localPosition, v => go.transform.localPosition = v, f => new Vector3(f.x, f.y, to));
+        Axis(go, time, 2, () => go.transform.localPosition, v => go.transform.localPosition = v, to);
 
     public static LTDescr moveY(GameObject go, float to, float time) =>
-        Vector(go, time, () => go.transform.position, v => go.transform.position = v, f => new Vector3(f.x, to, f.z));
+        Axis(go, time, 1, () => go.transform.position, v => go.transform.position = v, to);
 
     public static LTDescr rotateLocal(GameObject go, Vector3 to, float time) =>
         Vector(go, time, () => go.transform.localEulerAngles, v => go.transform.localEulerAngles = v, _ => to);
@@ -145,7 +158,7 @@ public static class LeanTween
         Vector(rect.gameObject, time, () => rect.localScale, v => rect.localScale = v, _ => to);
 
     public static LTDescr scaleY(GameObject go, float to, float time) =>
-        Vector(go, time, () => go.transform.localScale, v => go.transform.localScale = v, f => new Vector3(f.x, to, f.z));
+        Axis(go, time, 1, () => go.transform.localScale, v => go.transform.localScale = v, to);
 
     public static LTDescr alpha(RectTransform rect, float to, float time) =>
         Tint(rect.gameObject, time, c => new Color(c.r, c.g, c.b, to));
