@@ -58,6 +58,12 @@ public static class Program
                 Input.SetTouch(false);
                 EngineLoop.Frame();
                 return true;
+            case "portrait":
+                Screen.orientation = ScreenOrientation.Portrait;
+                return true;
+            case "landscape":
+                Screen.orientation = ScreenOrientation.LandscapeLeft;
+                return true;
             case "pause":
             case "resume":
                 EngineLoop.Pause(words[0] == "pause");

@@ -313,26 +313,27 @@ public static class Scenes
         for (int i = 0; i < 2; i++)
         {
             var l = layouts[i].transform;
-            script.background[i] = Picture("Background", l);
-            Label("LoopsLabel", l, "Loops");
-            script.Loops[i] = Label("Loops", l, "0");
-            script.Best[i] = Label("Best", l, "");
+            var w = i == 0 ? "" : "Wide";
+            script.background[i] = Picture("Background" + w, l);
+            Label("LoopsLabel" + w, l, "Loops");
+            script.Loops[i] = Label("Loops" + w, l, "0");
+            script.Best[i] = Label("Best" + w, l, "");
             script.Bestobj[i] = script.Best[i].gameObject;
-            var stats = Ui("Stats", l, tag: "Ignore");
+            var stats = Ui("Stats" + w, l, tag: "Ignore");
             script.stats[i] = stats;
-            Label("StatNames", stats.transform, "Continues\nBest streak\nJumps\nSpeed");
-            script.statResults[i] = Label("StatResults", stats.transform, "");
-            script.ReplayHolder[i] = Ignored(Picture("ReplayHolder", l)).rectTransform;
-            script.ReplayButton[i] = Label("WatchReplay", script.ReplayHolder[i], "Watch replay").gameObject;
-            script.PortraitOverlay[i] = Ignored(Picture("ReplayOverlay", l)).rectTransform;
-            Label("Rerun", l, "Rerun");
-            Label("Home", l, "Home");
-            Label("Share", l, "Share");
-            Label("Leaderboard", l, "Leaderboard");
-            Label("Shop", l, "Shop");
-            Label("Options", l, "Options");
-            script.AudioOn[i] = Ignored(Picture("AudioOn", l));
-            script.AudioOff[i] = Ignored(Picture("AudioOff", l));
+            Label("StatNames" + w, stats.transform, "Continues\nBest streak\nJumps\nSpeed");
+            script.statResults[i] = Label("StatResults" + w, stats.transform, "");
+            script.ReplayHolder[i] = Ignored(Picture("ReplayHolder" + w, l)).rectTransform;
+            script.ReplayButton[i] = Label("WatchReplay" + w, script.ReplayHolder[i], "Watch replay").gameObject;
+            script.PortraitOverlay[i] = Ignored(Picture("ReplayOverlay" + w, l)).rectTransform;
+            Label("Rerun" + w, l, "Rerun");
+            Label("Home" + w, l, "Home");
+            Label("Share" + w, l, "Share");
+            Label("Leaderboard" + w, l, "Leaderboard");
+            Label("Shop" + w, l, "Shop");
+            Label("Options" + w, l, "Options");
+            script.AudioOn[i] = Ignored(Picture("AudioOn" + w, l));
+            script.AudioOff[i] = Ignored(Picture("AudioOff" + w, l));
         }
         script.Vertical = layouts[0];
         script.Horizontal = layouts[1];

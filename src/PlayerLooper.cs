@@ -104,8 +104,7 @@ public class PlayerLooper : MonoBehaviour
     public void PlayerArmsIdle(float time = 1.5f)
     {
         LeanTween.cancel(Arms);
-        // The time parameter is not used; the move always takes 1.5 s.
-        LeanTween.moveLocal(Arms, new Vector3(0, -.446f, 0.341f), 1.5f).setEase(LeanTweenType.easeInOutQuad);
+        LeanTween.moveLocal(Arms, new Vector3(0, -.446f, 0.341f), time).setEase(LeanTweenType.easeInOutQuad);
     }
 
     public void PlayerArmsOffScreen()

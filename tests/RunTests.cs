@@ -113,11 +113,7 @@ public class RunTests
         using (var game = new Session(_ => PlayerPrefs.SetInt("Tutorial", 2)))
         {
             game.StartRun();
-            var blocks = game.Blocks();
-            game.Lap();
-            game.Lap();
-            game.PlaceAt(blocks[1].transform.position.z - 1.5f);
-            game.Run(0.5f);
+            game.Die();
             Assert.Contains("Sound: crash", game.Log);
             Assert.True(Game.player.IsDead);
             Assert.Equal(1f, Time.timeScale);

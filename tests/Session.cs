@@ -63,6 +63,14 @@ public sealed class Session : IDisposable
         Run(0.1f);
     }
 
+    /// <summary>Runs the laps that drop the first electrified block, if this run has not, and runs into it.</summary>
+    public void Die()
+    {
+        while (GameManager.Instance.loops < 2) Lap();
+        PlaceAt(Blocks()[1].transform.position.z - 1.5f);
+        RunUntil(() => GameManager.Instance.player.IsDead, 1f);
+    }
+
     /// <summary>The block set that this run drops.</summary>
     public GameObject[] Blocks()
     {

@@ -1,5 +1,6 @@
 // Stand-in for the Heyzap ad network: no ad is shown. Fetch makes a rewarded video available and
-// Show plays it and reports it complete to the display listener; banners and interstitials print.
+// Show plays it and reports it complete (or, when a test asks, skipped) to the display listener;
+// banners and interstitials print.
 using UnityEngine;
 
 namespace Heyzap
@@ -16,6 +17,9 @@ namespace Heyzap
         static AdDisplayListener _listener;
         static bool _available;
 
+        /// <summary>Set by a test: the player closes the next video before its end.</summary>
+        public static bool Skip;
+
         public static void SetDisplayListener(AdDisplayListener listener) => _listener = listener;
 
         public static void Fetch() => _available = true;
@@ -26,8 +30,9 @@ namespace Heyzap
         {
             if (!_available) return;
             _available = false;
-            Debug.Log("Heyzap: rewarded video played");
-            _listener?.Invoke("incentivized_result_complete", "default");
+            Debug.Log(Skip ? "Heyzap: rewarded video skipped" : "Heyzap: rewarded video played");
+            _listener?.Invoke(Skip ? "incentivized_result_incomplete" : "incentivized_result_complete", "default");
+            Skip = false;
         }
     }
 
