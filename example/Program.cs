@@ -94,7 +94,13 @@ public static class Program
         var values = parameters.Select((p, i) => i == 0 && arg != null
             ? Convert.ChangeType(arg, p.ParameterType, CultureInfo.InvariantCulture)
             : p.HasDefaultValue ? p.DefaultValue : null).ToArray();
-        method.Invoke(method.IsStatic ? null : component, values);
+        // A toggle wired to the method is switched, and calls it as the player's touch would.
+        var toggle = UnityEngine.Object.FindObjectsOfType<Toggle>()
+            .FirstOrDefault(t => t.onValueChanged.calls.Any(c => c.target == component && c.methodName == parts[1]));
+        if (toggle != null && values.Length == 1 && values[0] is bool on)
+            toggle.isOn = on;
+        else
+            method.Invoke(method.IsStatic ? null : component, values);
     }
 
     static void Show()
@@ -102,6 +108,8 @@ public static class Program
         Console.WriteLine($"--- at {Time.time:F2} s");
         foreach (var text in UnityEngine.Object.FindObjectsOfType<Text>())
             if (text.text.Length > 0) Console.WriteLine($"  {text.gameObject.name}: {text.text.Replace("\n", " | ")}");
+        foreach (var toggle in UnityEngine.Object.FindObjectsOfType<Toggle>())
+            Console.WriteLine($"  {toggle.gameObject.name} toggle: {(toggle.isOn ? "on" : "off")}");
         var gm = GameManager.Instance;
         Console.WriteLine($"  credits {SIS.DBManager.GetFunds("credits")}, loops {gm.loops}, timeScale {Time.timeScale:F2}");
     }

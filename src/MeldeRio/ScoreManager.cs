@@ -866,6 +866,7 @@ namespace MeldeRio
 		{
 			if (success)
 			{
+				SetUserId(Social.localUser.id);
 				Social.LoadAchievements(LoadAchievmentsCallback);
 				Social.LoadAchievementDescriptions(LoadAchievementDescriptionsCallback);
 			}

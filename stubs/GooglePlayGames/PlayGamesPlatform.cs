@@ -21,6 +21,7 @@ namespace GooglePlayGames
         }
 
         public ILocalUser localUser => this;
+        public string id => "local_player";
         public bool authenticated { get; private set; }
 
         public void Authenticate(Action<bool> callback)

@@ -5,7 +5,7 @@ namespace SelriniaPromotions
 {
     public static class SelriniaPromo
     {
-        public static bool Started { get; private set; }
+        public static bool Started { get; internal set; }
 
         public static void StartSelriniaPromo()
         {

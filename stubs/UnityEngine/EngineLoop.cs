@@ -128,6 +128,7 @@ namespace UnityEngine
             Analytics.Analytics.Events.Clear();
             GooglePlayGames.PlayGamesPlatform.Scores.Clear();
             GooglePlayGames.PlayGamesPlatform.Progress.Clear();
+            SelriniaPromotions.SelriniaPromo.Started = false;
         }
     }
 
