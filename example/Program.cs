@@ -12,12 +12,13 @@ public static class Program
     public static int Main(string[] args)
     {
         var scene = args.Length > 0 ? args[0] : "looper";
-        if (scene != "looper")
+        if (scene == "looper") Scenes.Looper();
+        else if (scene == "runner") Scenes.Runner();
+        else
         {
             Console.Error.WriteLine("unknown scene: " + scene);
             return 2;
         }
-        Scenes.Looper();
         string line;
         while ((line = Console.ReadLine()) != null)
         {
@@ -111,6 +112,14 @@ public static class Program
         foreach (var toggle in UnityEngine.Object.FindObjectsOfType<Toggle>())
             Console.WriteLine($"  {toggle.gameObject.name} toggle: {(toggle.isOn ? "on" : "off")}");
         var gm = GameManager.Instance;
-        Console.WriteLine($"  credits {SIS.DBManager.GetFunds("credits")}, loops {gm.loops}, timeScale {Time.timeScale:F2}");
+        if (gm)
+        {
+            Console.WriteLine($"  credits {SIS.DBManager.GetFunds("credits")}, loops {gm.loops}, timeScale {Time.timeScale:F2}");
+            return;
+        }
+        var player = UnityEngine.Object.FindObjectOfType<Player>();
+        Console.WriteLine($"  distance {Player.distanceTravelled:F2}, player at {player.transform.position}, boost {(player.boostOn.activeSelf ? "on" : "off")}, field of view {Camera.main.fieldOfView:F0}");
+        foreach (var segment in UnityEngine.Object.FindObjectsOfType<Segment>())
+            Console.WriteLine($"  {segment.gameObject.name} at {segment.transform.position}, size {segment.transform.localScale}");
     }
 }

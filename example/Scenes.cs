@@ -216,6 +216,60 @@ public static class Scenes
         Load();
     }
 
+    /// <summary>The older scene: the runner on an endless generated track.</summary>
+    public static void Runner()
+    {
+        var prefabs = new GameObject("Prefabs");
+        prefabs.SetActive(false);
+        _prefabs = prefabs.transform;
+
+        var playerObj = Obj("Player");
+        playerObj.transform.position = new Vector3(0f, 0.5f, 0f);
+        playerObj.AddComponent<Rigidbody>();
+        Box(playerObj, new Vector3(0.6f, 1f, 0.6f));
+        var player = playerObj.AddComponent<Player>();
+        player.moveSpeed = new Vector3(0f, 0f, 6f);
+        player.boostOn = Obj("BoostOn", playerObj.transform, false);
+        var cam = Obj("Camera", playerObj.transform, tag: "MainCamera");
+        cam.transform.localPosition = new Vector3(0f, 1.5f, -0.93f);
+        cam.AddComponent<Camera>();
+
+        var manager = Obj("PlatformManager").AddComponent<PlatformManager>();
+        manager.StartPiecePrefab = Piece("StartPiece", new Vector3(4f, 1f, 12f));
+        manager.Segments = new[]
+        {
+            SegmentPrefab("Flat", new Vector3(4f, 1f, 6f), new Vector3(4f, 1f, 10f), -1f, 1f),
+            SegmentPrefab("Step", new Vector3(3f, 1f, 3f), new Vector3(4f, 1.5f, 5f), -2f, 2f)
+        };
+        manager.NumberOfObjects = 6;
+        manager.RecycleOffset = 10f;
+        manager.StartPosition = new Vector3(0f, -0.5f, -2f);
+        manager.MinGap = new Vector3(0f, -0.5f, 1f);
+        manager.MaxGap = new Vector3(0f, 0.5f, 2.5f);
+
+        Load();
+    }
+
+    static GameObject Piece(string name, Vector3 scale)
+    {
+        var piece = new GameObject(name);
+        piece.transform.SetParent(_prefabs, false);
+        piece.transform.localScale = scale;
+        Box(piece, Vector3.one);
+        Paint(piece, new Material(name));
+        return piece;
+    }
+
+    static GameObject SegmentPrefab(string name, Vector3 minSize, Vector3 maxSize, float minY, float maxY)
+    {
+        var segment = Piece(name, minSize).AddComponent<Segment>();
+        segment.MinSize = minSize;
+        segment.MaxSize = maxSize;
+        segment.MinY = minY;
+        segment.MaxY = maxY;
+        return segment.gameObject;
+    }
+
     static GameObject[] BlockSet(string name, float[] zs, Material electric, out GameObject holder)
     {
         holder = Obj(name, active: false);

@@ -13,20 +13,20 @@ public sealed class Session : IDisposable
     readonly TextWriter _console = Console.Out;
     readonly string _prefs = Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid() + ".json");
 
-    public Session(Action<string> before = null)
+    public Session(Action<string> before = null, Action scene = null)
     {
         Environment.SetEnvironmentVariable("PLAYERPREFS_PATH", _prefs);
         Console.SetOut(_log);
-        Restart(before);
+        Restart(before, scene);
     }
 
     /// <summary>Ends the program and starts it again on the same saved prefs.</summary>
-    public void Restart(Action<string> before = null)
+    public void Restart(Action<string> before = null, Action scene = null)
     {
         EngineLoop.Reset();
         UnityEngine.Random.InitState(7);
         before?.Invoke(_prefs);
-        Scenes.Looper();
+        (scene ?? Scenes.Looper)();
     }
 
     public string Log => _log.ToString();
