@@ -1,5 +1,5 @@
-// Stand-in for the Everyplay replay service: no video is made. It keeps whether it records and
-// prints each call; ReadyForRecording is raised a frame after Initialize, never inside it.
+// Stand-in for the Everyplay replay service: no video is made. It prints each call and keeps the
+// metadata; ReadyForRecording is raised a frame after Initialize, never inside it.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -7,8 +7,6 @@ using UnityEngine;
 
 public static class Everyplay
 {
-    static bool _recording;
-
     public static event Action<bool> ReadyForRecording;
 
     public static Dictionary<string, object> Metadata { get; private set; }
@@ -16,7 +14,6 @@ public static class Everyplay
     internal static void Reset()
     {
         ReadyForRecording = null;
-        _recording = false;
         Metadata = null;
     }
 
@@ -30,24 +27,14 @@ public static class Everyplay
 
     public static bool IsSupported() => true;
 
-    public static bool IsRecording() => _recording;
-
     /// <summary>Nothing here pauses a recording, so it is never paused.</summary>
     public static bool IsPaused() => false;
 
-    public static void StartRecording()
-    {
-        _recording = true;
-        Debug.Log("Everyplay: recording");
-    }
+    public static void StartRecording() => Debug.Log("Everyplay: recording");
 
     public static void ResumeRecording() => StartRecording();
 
-    public static void StopRecording()
-    {
-        _recording = false;
-        Debug.Log("Everyplay: recording stopped");
-    }
+    public static void StopRecording() => Debug.Log("Everyplay: recording stopped");
 
     public static void SetMetadata(Dictionary<string, object> data)
     {

@@ -8,7 +8,7 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 
-public enum LeanTweenType { notUsed, linear, easeOutQuad, easeInQuad, easeInOutQuad, easeInCubic, easeOutCubic, easeShake }
+public enum LeanTweenType { linear, easeOutQuad, easeInOutQuad, easeInCubic, easeOutCubic, easeShake }
 
 public class LTDescr
 {
@@ -40,7 +40,6 @@ public class LTDescr
         switch (type)
         {
             case LeanTweenType.easeOutQuad: return -t * (t - 2f);
-            case LeanTweenType.easeInQuad: return t * t;
             case LeanTweenType.easeInOutQuad: return t < 0.5f ? 2f * t * t : -1f + (4f - 2f * t) * t;
             case LeanTweenType.easeInCubic: return t * t * t;
             case LeanTweenType.easeOutCubic: { var u = t - 1f; return u * u * u + 1f; }

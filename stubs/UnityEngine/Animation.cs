@@ -38,8 +38,6 @@ namespace UnityEngine
             return state;
         }
 
-        public bool IsPlaying(string name) => this[name]?.playing == true;
-
         public bool Play(string name)
         {
             var state = this[name];

@@ -2,7 +2,7 @@
 // Down and Up are true on the frame of the change only.
 namespace UnityEngine
 {
-    public enum KeyCode { None, Space }
+    public enum KeyCode { Space }
 
     public static class Input
     {

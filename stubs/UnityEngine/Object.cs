@@ -51,14 +51,6 @@ namespace UnityEngine
         public static T[] FindObjectsOfType<T>() where T : Object =>
             EngineLoop.objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components.OfType<T>()).ToArray();
 
-        internal static T FindObjectOfTypeAny<T>(Func<T, bool> match) where T : Component
-        {
-            foreach (var go in EngineLoop.objects)
-                foreach (var c in go.components)
-                    if (c is T t && match(t)) return t;
-            return null;
-        }
-
         static T Clone<T>(T original, Transform parent, (Vector3, Quaternion)? pose, bool worldPositionStays = false) where T : Object
         {
             var source = original as GameObject ?? (original as Component)?.gameObject

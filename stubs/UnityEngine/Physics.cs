@@ -62,7 +62,6 @@ namespace UnityEngine
         internal Collision(Collider c) { collider = c; }
 
         public Collider collider { get; }
-        public GameObject gameObject => collider.gameObject;
     }
 
     public struct Ray
@@ -76,7 +75,6 @@ namespace UnityEngine
     {
         public float distance;
         public Vector3 normal;
-        public Vector3 point;
         public Collider collider;
         public Transform transform => collider ? collider.transform : null;
     }
@@ -188,7 +186,7 @@ namespace UnityEngine
                 found = true;
                 var normal = Vector3.zero;
                 normal[face] = ray.direction[face] > 0 ? -1 : 1;
-                hitInfo = new RaycastHit { distance = enter, normal = normal, point = ray.origin + ray.direction * enter, collider = c };
+                hitInfo = new RaycastHit { distance = enter, normal = normal, collider = c };
             }
             return found;
         }

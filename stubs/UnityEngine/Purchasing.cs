@@ -6,7 +6,7 @@ namespace UnityEngine.Purchasing
 {
     public enum ProductType { Consumable, NonConsumable, Subscription }
 
-    public enum AndroidStore { NotSpecified, GooglePlay, AmazonAppStore }
+    public enum AndroidStore { NotSpecified, GooglePlay }
 
     public class ProductDefinition
     {

@@ -44,7 +44,8 @@ namespace UnityEngine
         public float fieldOfView { get; set; } = 60f;
 
         /// <summary>The first enabled camera tagged MainCamera.</summary>
-        public static Camera main => Object.FindObjectOfTypeAny<Camera>(c => c.isActiveAndEnabled && c.CompareTag("MainCamera"));
+        public static Camera main => System.Linq.Enumerable.FirstOrDefault(
+            FindObjectsOfType<Camera>(), c => c.enabled && c.CompareTag("MainCamera"));
     }
 
     public class Sprite : Object
@@ -72,7 +73,6 @@ namespace UnityEngine
         readonly Dictionary<string, bool> _bools = new Dictionary<string, bool>();
 
         public void SetBool(string name, bool value) => _bools[name] = value;
-        public bool GetBool(string name) => _bools.TryGetValue(name, out var v) && v;
         public void SetTrigger(string name) => Debug.Log("Animator " + gameObject.name + ": " + name);
     }
 }

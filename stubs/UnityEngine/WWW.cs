@@ -20,7 +20,6 @@ namespace UnityEngine
 
         public WWW(string url, WWWForm form)
         {
-            this.url = url;
             _request = Send(url, form);
         }
 
@@ -41,7 +40,6 @@ namespace UnityEngine
             }
         }
 
-        public string url { get; }
         public string text { get; private set; }
         public string error { get; private set; }
         public bool isDone => _request.IsCompleted;
