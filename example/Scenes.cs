@@ -155,11 +155,15 @@ public static class Scenes
         player.hitParticle = hit.AddComponent<ParticleSystem>();
         gm.player = player;
 
-        // Two sets of blocks hang over the track, each in its holder; one set is picked a run.
+        // Two sets of blocks hang over the track, each in its holder; one set is picked a run. Each
+        // set stands in two groups of three, a unit apart, that one jump clears; the groups are 9.7
+        // apart, so the runner lands and can jump again before the next. Block 0 stands second in
+        // its group and block 1 first, so whichever blocks are down, the groups' front blocks stay
+        // 9.7 apart, give or take one place.
         var dropperObj = Obj("Dropper");
         var dropper = dropperObj.AddComponent<Dropper>();
-        dropper.Blocks = BlockSet("BlocksA", new[] { 8f, 14f, 4f, 17f, 11f, 6f }, electric, out var holderA);
-        dropper.Blocks1 = BlockSet("BlocksB", new[] { 10f, 15f, 5f, 12f, 17f, 7f }, electric, out var holderB);
+        dropper.Blocks = BlockSet("BlocksA", new[] { 7.8f, 16.5f, 17.5f, 6.8f, 8.8f, 18.5f }, electric, out var holderA);
+        dropper.Blocks1 = BlockSet("BlocksB", new[] { 8f, 16.7f, 7f, 18.7f, 17.7f, 9f }, electric, out var holderB);
         dropper.Blocks2 = new GameObject[0];
         dropper.BlocksObjs = new[] { holderA, holderB };
         var blur = Obj("BlockBlur", active: false);
@@ -270,6 +274,8 @@ public static class Scenes
         return segment.gameObject;
     }
 
+    const float BlockSize = 0.629534f;
+
     static GameObject[] BlockSet(string name, float[] zs, Material electric, out GameObject holder)
     {
         holder = Obj(name, active: false);
@@ -279,7 +285,9 @@ public static class Scenes
         {
             bool kill = i % 2 == 1;
             var block = Obj(name + "_" + i, holder.transform, tag: kill ? "kill" : null);
-            block.transform.localPosition = new Vector3(-1.3f, 2.5f, zs[i] - 8.5f);
+            // The blocks are the size of the blur that follows them, and land on the floor.
+            block.transform.localPosition = new Vector3(-1.3f, 2f + BlockSize / 2, zs[i] - 8.5f);
+            block.transform.localScale = new Vector3(BlockSize, BlockSize, BlockSize);
             Box(block, Vector3.one);
             Paint(block, kill ? electric : new Material("block"));
             if (kill)

@@ -24,12 +24,12 @@ public class RunTests
             Assert.Contains("Sound: 1up", game.Log);
             Assert.Equal(1.01f, Time.timeScale, 3);
             game.Run(0.5f);
-            Assert.Equal(0.5f, blocks[0].transform.position.y, 2);
+            Assert.Equal(blocks[0].transform.localScale.y / 2, blocks[0].transform.position.y, 2);
             Assert.Contains("Camera shake", game.Log);
 
             game.Lap();
             Assert.Equal("Loops", game.Text("LoopText").text);
-            Assert.Equal(0.5f, blocks[1].transform.position.y, 2);
+            Assert.Equal(blocks[1].transform.localScale.y / 2, blocks[1].transform.position.y, 2);
             Assert.True(blocks[1].transform.GetChild(4).gameObject.activeSelf);
             Assert.Contains("Sound: lightning", game.Log);
             Assert.Equal(1.02f, Time.timeScale, 3);

@@ -67,7 +67,7 @@ public sealed class Session : IDisposable
     public void Die()
     {
         while (GameManager.Instance.loops < 2) Lap();
-        PlaceAt(Blocks()[1].transform.position.z - 1.5f);
+        PlaceAt(Blocks()[1].transform.position.z - 1.2f);
         RunUntil(() => GameManager.Instance.player.IsDead, 1f);
     }
 
