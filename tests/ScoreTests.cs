@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using GooglePlayGames;
 using MeldeRio;
@@ -20,6 +21,10 @@ public class ScoreTests
             Assert.Equal(1, PlayerPrefs.GetInt("AC_firstloop_Completed"));
             Scores.IncrementAchievement("100jumps", 40);
             Assert.Equal(40, PlayerPrefs.GetInt("AC_100jumps_Completed"));
+            Scores.IncrementAchievement("100jumps", 70);
+            Assert.True(Scores.GetAchievement("100jumps").IsComplete());
+            Scores.SetAchievment("10000jumps", 12000);
+            Assert.Equal(100.0, PlayGamesPlatform.Progress["gp_10000jumps"]);
             Scores.SetAchievment("1000jumps", 1000);
             Scores.SetAchievment("1000jumps", 5);
             Assert.True(Scores.GetAchievement("1000jumps").IsComplete());
@@ -55,6 +60,8 @@ public class ScoreTests
             Assert.Equal(700, board.Score);
             Scores.ReportScore("leader1", 1.5f);
             Assert.Equal(150, board.Score);
+            Scores.ReportScore("leader1", 0.29f);
+            Assert.Equal(29, board.Score);
             Scores.ReportScore("leader1", 42L);
             Assert.Equal(42, board.Score);
             Scores.ReportScore("leader1", TimeSpan.FromSeconds(90.5));
@@ -106,6 +113,49 @@ public class ScoreTests
             Scores.ReportScore("leader1", 11);
             game.Run(0.2f);
             Assert.Equal(11, PlayGamesPlatform.Scores["gp_leader1"]);
+
+            // A failed send lets the ones that wait behind it go on.
+            server.FailNext = true;
+            Scores.ReportScore("leader1", 12);
+            Scores.ReportScore("leader1", 13);
+            game.Run(0.2f);
+            Assert.Equal(13, PlayGamesPlatform.Scores["gp_leader1"]);
+            server.FailNext = true;
+            Scores.IncrementAchievement("100jumps");
+            Scores.IncrementAchievement("1000jumps");
+            game.Run(0.2f);
+            Assert.Equal(0.1, PlayGamesPlatform.Progress["gp_1000jumps"], 6);
+
+            // A decimal comma in the device's language doesn't reach the server.
+            var culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                Scores.IncrementAchievement("1000jumps");
+                game.Run(0.2f);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
+            Assert.Equal(0.2, server.Achievements["sr_1000jumps"], 6);
+        }
+    }
+
+    [Fact]
+    public void AListThatCantBeDownloadedHoldsNoSendBack()
+    {
+        using (var server = new ServiceStandIn())
+        using (var game = new Session())
+        {
+            game.Run(0.1f);
+            using (var gone = new ServiceStandIn()) Scores.BaseServiceUrl = gone.Url;
+            ScoreManager.StartScoreManager();
+            Scores.BaseServiceUrl = server.Url;
+            Scores.IncrementAchievement("firstloop");
+            game.Run(0.5f);
+            Assert.Equal(100.0, server.Achievements["sr_firstloop"]);
+            Assert.Equal(100.0, PlayGamesPlatform.Progress["gp_firstloop"]);
         }
     }
 }

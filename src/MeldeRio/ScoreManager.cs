@@ -5,6 +5,7 @@ using GooglePlayGames;
 using System.Collections.Generic;
 using UnityEngine.SocialPlatforms;
 using System.Linq;
+using System.Globalization;
 
 namespace MeldeRio
 {
@@ -132,7 +133,7 @@ namespace MeldeRio
 				return;// Achievement already on the max
 			}
 
-			_completed = amount;
+			_completed = Math.Min(amount, CompletedAtValue);
 
 			// Saved locally before queuing, so the count persists whatever the outcome of the
 			// send.
@@ -160,7 +161,7 @@ namespace MeldeRio
 				return;// Achievement already on the max
 			}
 
-			_completed += amount;
+			_completed = Math.Min(_completed + amount, CompletedAtValue);
 
 			SaveData();
 			UpdateRemote();
@@ -431,7 +432,7 @@ namespace MeldeRio
 				return;
 			}
 
-			leaderboard.Score = (long)(Math.Round((double)score,leaderboard.ScoreFormatDecimalPlaces) * Math.Pow(10, leaderboard.ScoreFormatDecimalPlaces));
+			leaderboard.Score = (long)Math.Round((double)score * Math.Pow(10, leaderboard.ScoreFormatDecimalPlaces));
 			QueueLeaderboardUpdate(leaderboard);
 		}
 
@@ -588,7 +589,8 @@ namespace MeldeRio
 
 		/// <summary>
 		/// Server ids are matched against entries for any platform, and each match can only raise
-		/// local progress. The flag is set only after a reply without a transport error.
+		/// local progress. The flag is set also after a transport error, so that sends don't wait
+		/// for a list that won't come.
 		/// </summary>
 		private IEnumerator DownloadAchievementList()
 		{
@@ -604,6 +606,7 @@ namespace MeldeRio
 			if (!string.IsNullOrEmpty(www.error))
 			{
 				Debug.LogError(string.Format("URL: {0} - Error: {1}", url, www.error));
+				_achievementsDownloaded = true;
 				yield break;
 			}
 
@@ -737,7 +740,7 @@ namespace MeldeRio
 
 		/// <summary>
 		/// Server sends wait in 0.1 s steps until the server list has been merged into local
-		/// counts.
+		/// counts, or its download has failed.
 		/// </summary>
 		private IEnumerator ReportAchievementToServer(AchievementStore achievement, Action<bool, string> callback)
 		{
@@ -758,7 +761,7 @@ namespace MeldeRio
 			postForm.AddField("user_id", _userId);
 			var scoreId = achievement.ScoreIds.Find(s => s.Platform == ScorePlatforms.Selrinia);
 			postForm.AddField("achievement_id", scoreId.Id);
-			postForm.AddField("percent_complete", achievement.PercentageComplete().ToString());
+			postForm.AddField("percent_complete", achievement.PercentageComplete().ToString(CultureInfo.InvariantCulture));
 
 			var www = new WWW(url, postForm);
 
@@ -805,8 +808,8 @@ namespace MeldeRio
 		}
 
 		/// <summary>
-		/// On success the head is removed and the new head is sent. On failure the head is dropped
-		/// without retry and the flag is cleared.
+		/// The head is removed, on failure without retry, and the new head is sent; the flag is
+		/// cleared once the queue is empty.
 		/// </summary>
 		private void ReportScoreCallback(bool success, string errorMessage)
 		{
@@ -826,9 +829,17 @@ namespace MeldeRio
 			}
 			else
 			{
-				_scoreWaitingComplete = false;
 				Debug.LogError(errorMessage);
 				_leaderboardQueue.Dequeue();
+
+				if (_leaderboardQueue.Count > 0)
+				{
+					StartCoroutine(ReportScoreToServer(_leaderboardQueue.Peek(), ReportScoreCallback));
+				}
+				else
+				{
+					_scoreWaitingComplete = false;
+				}
 			}
 		}
 
@@ -851,8 +862,16 @@ namespace MeldeRio
 			else
 			{
 				Debug.LogError(errorMessage);
-				_achievementWaitingComplete = false;
 				_achievementQueue.Dequeue();
+
+				if (_achievementQueue.Count > 0)
+				{
+					StartCoroutine(ReportAchievementToServer(_achievementQueue.Peek(), ReportAchievementCallback));
+				}
+				else
+				{
+					_achievementWaitingComplete = false;
+				}
 			}
 		}
 
