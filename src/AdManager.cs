@@ -86,13 +86,18 @@ public class AdManager : SingletonMonoBehaviour<AdManager>
 	}
 
 	/// <summary>
-	/// Polls every 0.5 s until a video is ready, with no time limit.
+	/// Polls every 0.5 s until a video is ready, with no time limit, unless the panel that asked
+	/// for it is destroyed meanwhile.
 	/// </summary>
 	private IEnumerator ShowVideoLoop()
 	{
 		while (!HZIncentivizedAd.IsAvailable())
 		{
 			yield return new WaitForSeconds(0.5f);
+			if (_callback.Target is UnityEngine.Object requester && requester == null)
+			{
+				yield break;
+			}
 		}
 		HZIncentivizedAd.Show();
 	}

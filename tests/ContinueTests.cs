@@ -84,6 +84,25 @@ public class ContinueTests
     }
 
     [Fact]
+    public void AVideoThatIsReadyOnlyAfterTheContinueWasBoughtIsNotShown()
+    {
+        using (var game = new Session(_ => Credits(10)))
+        {
+            game.StartRun();
+            game.Die();
+            HZIncentivizedAd.NoFill = true;
+            game.Move("click ContinueUIManager.ShowAd");
+            game.Run(1f);
+            game.Move("click ContinueUIManager.BuyRetry_OnClick");
+            HZIncentivizedAd.NoFill = false;
+            HZIncentivizedAd.Fetch();
+            game.Run(1f);
+            Assert.DoesNotContain("rewarded video played", game.Log);
+            Assert.True(Game.ShowAds);
+        }
+    }
+
+    [Fact]
     public void ASkippedAdResumesTheCountdownWhereItStopped()
     {
         using (var game = new Session())

@@ -1,6 +1,6 @@
-// Stand-in for the Heyzap ad network: no ad is shown. Fetch makes a rewarded video available and
-// Show plays it and reports it complete (or, when a test asks, skipped) to the display listener;
-// banners and interstitials print.
+// Stand-in for the Heyzap ad network: no ad is shown. Fetch makes a rewarded video available (unless
+// a test asks for none) and Show plays it and reports it complete (or, when a test asks, skipped) to
+// the display listener; banners and interstitials print.
 using UnityEngine;
 
 namespace Heyzap
@@ -19,10 +19,12 @@ namespace Heyzap
 
         /// <summary>Set by a test: the player closes the next video before its end.</summary>
         public static bool Skip;
+        /// <summary>Set by a test: fetches find no video while it holds.</summary>
+        public static bool NoFill;
 
         public static void SetDisplayListener(AdDisplayListener listener) => _listener = listener;
 
-        public static void Fetch() => _available = true;
+        public static void Fetch() => _available = !NoFill;
 
         public static bool IsAvailable() => _available;
 
