@@ -171,8 +171,10 @@ public class Player : MonoBehaviour
         {
             case 3:
                 GetComponent<Rigidbody>().drag = 50;
-                // Landing mid-boost skips the boost-off and shake steps of the default case.
+                // Landing mid-boost ends the boost, but skips the shake step of the default case.
                 JumpState = 0;
+                boostOn.SetActive(false);
+                camBoost(false);
                 break;
             default:
                 JumpState = 0;

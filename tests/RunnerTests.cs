@@ -82,6 +82,17 @@ public class RunnerTests
             game.Run(0.6f);
             Assert.False(Runner.boostOn.activeSelf);
             Input.SetTouch(false);
+
+            // Landing while boosting ends the boost, even with the touch still held.
+            body.position = new Vector3(0, 0.5f, 0);
+            game.Run(0.2f);
+            game.Move("tap");
+            game.Run(0.3f);
+            Input.SetTouch(true);
+            game.Run(0.7f);
+            Assert.False(Runner.boostOn.activeSelf);
+            Assert.Equal(60f, Camera.main.fieldOfView, 1);
+            Input.SetTouch(false);
         }
     }
 }
