@@ -343,7 +343,7 @@ public class GameOverUIManager : MonoBehaviour {
         }
         else
         {
-            text = $"I managed {_currentLoops} loop{(_currentLoops > 1 ? "s" : String.Empty)}! #50LoopsGame https://loops.example/app";
+            text = $"I managed {_currentLoops} loop{(_currentLoops != 1 ? "s" : String.Empty)}! #50LoopsGame https://loops.example/app";
         }
         ShareControl.ShareScreenshotWithText(text);
     }
@@ -369,6 +369,11 @@ public class GameOverUIManager : MonoBehaviour {
     {
         for (var i = 0; i < children.Count; ++i)
         {
+            // Something else may have shown a listed child meanwhile, e.g. a turn of the screen.
+            if (children.TrueForAll(child => child.gameObject.activeSelf))
+            {
+                yield break;
+            }
             int random;
             do
             {

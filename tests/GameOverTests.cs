@@ -1,3 +1,4 @@
+using System.Threading.Tasks;
 using GooglePlayGames;
 using UnityEngine;
 using Xunit;
@@ -76,6 +77,24 @@ public class GameOverTests
             game.Move("portrait");
             game.Run(0.1f);
             Assert.True(Screen.Vertical.activeSelf);
+        }
+    }
+
+    [Fact]
+    public void ATurnOfTheScreenDuringTheIntroLetsItEnd()
+    {
+        using (var game = new Session())
+        {
+            game.StartRun();
+            game.Die();
+            UnityEngine.Random.InitState(1);  // an intro that shows the layout's root late
+            game.RunUntil(() => Screen != null, 4f);
+            game.Move("landscape");
+            game.Run(0.02f);
+            game.Move("portrait");
+            var intro = Task.Run(() => game.Run(1f));
+            Assert.True(intro.Wait(System.TimeSpan.FromSeconds(10)), "the intro never ended");
+            Assert.NotNull(game.Text("Rerun"));
         }
     }
 
