@@ -830,16 +830,8 @@ namespace MeldeRio
 			else
 			{
 				Debug.LogError(errorMessage);
-				_leaderboardQueue.Dequeue();
-
-				if (_leaderboardQueue.Count > 0)
-				{
-					StartCoroutine(ReportScoreToServer(_leaderboardQueue.Peek(), ReportScoreCallback));
-				}
-				else
-				{
-					_scoreWaitingComplete = false;
-				}
+				// Dropped without retry, as a sent head is, so that the items behind it go on.
+				ReportScoreCallback(true, string.Empty);
 			}
 		}
 
@@ -862,16 +854,8 @@ namespace MeldeRio
 			else
 			{
 				Debug.LogError(errorMessage);
-				_achievementQueue.Dequeue();
-
-				if (_achievementQueue.Count > 0)
-				{
-					StartCoroutine(ReportAchievementToServer(_achievementQueue.Peek(), ReportAchievementCallback));
-				}
-				else
-				{
-					_achievementWaitingComplete = false;
-				}
+				// Dropped without retry, as a sent head is, so that the items behind it go on.
+				ReportAchievementCallback(true, string.Empty);
 			}
 		}
 
