@@ -186,7 +186,7 @@ public static class Scenes
         gm.Best = best;
         gateScript.loops = Label("LoopCount", ui, "0");
         gateScript.loopText = Label("LoopText", ui, "Loops");
-        gateScript.sydalor = Picture("IntroLogo", ui).rectTransform;
+        gateScript.logo = Picture("IntroLogo", ui).rectTransform;
         var cont = Ui("ContinueCountdown", ui);
         gm.continueObj = cont;
         gm.continueRing = Picture("Ring", cont.transform);

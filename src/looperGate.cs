@@ -7,7 +7,7 @@ public class looperGate : MonoBehaviour
 {
     public Text loops;
     public Text loopText;
-    public RectTransform sydalor;
+    public RectTransform logo;
     private int _loops;
     private int _bestLoops;
     // Use this for initialization
@@ -20,11 +20,11 @@ public class looperGate : MonoBehaviour
     {
         loops.gameObject.SetActive(false);
         loopText.gameObject.SetActive(false);
-        sydalor.gameObject.SetActive(true);
+        logo.gameObject.SetActive(true);
         // setOnCompleteOnStart makes the callback also fire when the tween starts; this flag keeps
         // the sound to once.
         var played = false;
-        LeanTween.alpha(sydalor, 1, 0.6f).setDelay(1.5f).setOnCompleteOnStart(true).setOnComplete(
+        LeanTween.alpha(logo, 1, 0.6f).setDelay(1.5f).setOnCompleteOnStart(true).setOnComplete(
             ()=>{
                 if(!played)
                 {
@@ -34,7 +34,7 @@ public class looperGate : MonoBehaviour
             }
         );
         // Fades out at 4 s, and the loop counter returns 1 s after that.
-        LeanTween.alpha(sydalor, 0f, 1f).setDelay(4f).setOnComplete(
+        LeanTween.alpha(logo, 0f, 1f).setDelay(4f).setOnComplete(
             () =>
             {
                 StartCoroutine(IntroComplete());
@@ -52,7 +52,7 @@ public class looperGate : MonoBehaviour
     {
         loops.gameObject.SetActive(true);
         loopText.gameObject.SetActive(true);
-        sydalor.gameObject.SetActive(false);
+        logo.gameObject.SetActive(false);
         // Caches counts at restart; OnTriggerEnter then counts from the cached value.
         _loops = GameManager.Instance.loops;
         _bestLoops = GameManager.Instance.bestLoops;
