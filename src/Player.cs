@@ -85,7 +85,7 @@ public class Player : MonoBehaviour
                 case 3:
                     boostOn.SetActive(false);
                     JumpState = 6;
-                    // Drag of 50 nearly stops the body when a boost ends; WaitAndPrint puts it
+                    // Drag of 50 nearly stops the body when a boost ends; WaitAndResetDrag puts it
                     // back to 0 after 0.05 s.
                     GetComponent<Rigidbody>().drag = 50;
                     camBoost(false);
@@ -101,7 +101,7 @@ public class Player : MonoBehaviour
                     GetComponent<Rigidbody>().drag = 0;
                     break;
             }
-            StartCoroutine(WaitAndPrint(0.05f));
+            StartCoroutine(WaitAndResetDrag(0.05f));
         }
         if (Input.GetKey(KeyCode.Space) || Input.GetButton("Fire1"))
         {
@@ -138,12 +138,12 @@ public class Player : MonoBehaviour
         }
     }
 
-    void updateValueExampleCallback(float val)
+    void updateFieldOfView(float val)
     {
         Camera.main.fieldOfView = val;
     }
 
-    IEnumerator WaitAndPrint(float waitTime)
+    IEnumerator WaitAndResetDrag(float waitTime)
     {
         yield return new WaitForSeconds(waitTime);
         GetComponent<Rigidbody>().drag = 0;
@@ -155,12 +155,12 @@ public class Player : MonoBehaviour
         {
             // Boost widens the field of view from 60 to 90 and pulls the camera to z -0.7 over 0.3
             // s; false reverses both.
-            LeanTween.value(this.gameObject, updateValueExampleCallback, 60, 90, 0.3f).setEase(LeanTweenType.easeOutQuad);
+            LeanTween.value(this.gameObject, updateFieldOfView, 60, 90, 0.3f).setEase(LeanTweenType.easeOutQuad);
             LeanTween.moveLocalZ(Camera.main.transform.gameObject, -0.7f, 0.3f).setEase(LeanTweenType.easeOutQuad);
         }
         else
         {
-            LeanTween.value(this.gameObject, updateValueExampleCallback, 90, 60, 0.3f).setEase(LeanTweenType.easeOutQuad);
+            LeanTween.value(this.gameObject, updateFieldOfView, 90, 60, 0.3f).setEase(LeanTweenType.easeOutQuad);
             LeanTween.moveLocalZ(Camera.main.transform.gameObject, -0.93f, 0.3f).setEase(LeanTweenType.easeOutQuad);
         }
     }
