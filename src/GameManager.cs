@@ -219,7 +219,7 @@ public class GameManager : MonoBehaviour
 
         player.IsDead = false;
 
-        player.PlayerInt ();
+        player.PlayerInit ();
 
         gameover = false;
         _gamePlaying = false;

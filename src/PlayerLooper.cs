@@ -62,11 +62,11 @@ public class PlayerLooper : MonoBehaviour
         CameraObj.transform.localPosition = new Vector3(0.21f, -0.55f, 40f);
         CameraObj.transform.localEulerAngles = new Vector3(0f, 0f, 0f);
         // The intro camera starts 40 units ahead and flies back over 3 s after a 3 s delay; on
-        // completion PlayerInt runs with _intro still true, so the camera pose is left as tweened.
+        // completion PlayerInit runs with _intro still true, so the camera pose is left as tweened.
         LeanTween.moveLocal(CameraObj, new Vector3(0.21f, 0.12f, -0.335f), 3f).setEase(LeanTweenType.easeInOutQuad).setDelay(3f).setOnComplete(
                     () =>
                     {
-                        PlayerInt();
+                        PlayerInit();
                         _intro = false;
                     });
         LeanTween.rotateLocal(CameraObj, new Vector3(16.1f, 0, 0), 3f).setDelay(3f).setEase(LeanTweenType.easeInOutQuad);
@@ -83,7 +83,7 @@ public class PlayerLooper : MonoBehaviour
         }
     }
 
-    public void PlayerInt()
+    public void PlayerInit()
     {
         hitPart.SetActive(false);
         _lastPosition = transform.position;
