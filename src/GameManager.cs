@@ -118,8 +118,8 @@ public class GameManager : MonoBehaviour
 
 
         ArmsOn = PlayerPrefs.GetInt("ShowHands", 1) == 1;
-        bool music = (PlayerPrefs.GetInt("music", 1) == 1) ? true : false;
-        bool sfx = (PlayerPrefs.GetInt("sfx", 1) == 1) ? true : false;
+        bool music = PlayerPrefs.GetInt("music", 1) == 1;
+        bool sfx = PlayerPrefs.GetInt("sfx", 1) == 1;
 
 
         // Turned off categories are set to 0.01 rather than 0; 3D sound stays muted until the
@@ -171,7 +171,7 @@ public class GameManager : MonoBehaviour
                 UIManager.LaunchMainMenu (false);
 
                 //check if sfx has been disabled
-                bool sfx = (PlayerPrefs.GetInt("sfx", 1) == 1) ? true : false;
+                bool sfx = PlayerPrefs.GetInt("sfx", 1) == 1;
                 AudioController.SetCategoryVolume("3D", sfx ? 1f : 0.01f);
 
                 creditText.text = SIS.DBManager.GetFunds("credits").ToString();
