@@ -39,7 +39,7 @@ public class PlatformManager : MonoBehaviour
         {
             // Placeholder pieces parked at z = -100; the loop below destroys and replaces every
             // one with a real segment.
-            _objectQueue.Enqueue((Instantiate(StartPiecePrefab, new Vector3(0, 0, -100), Quaternion.identity) as GameObject).transform);
+            _objectQueue.Enqueue(Instantiate(StartPiecePrefab, new Vector3(0, 0, -100), Quaternion.identity).transform);
         }
 
         for (int i = 0; i < NumberOfObjects; i++)
@@ -75,7 +75,7 @@ public class PlatformManager : MonoBehaviour
         // differ.
         var o = _objectQueue.Dequeue();
         Destroy(o.gameObject);
-        o = (Instantiate(go, Vector3.zero, Quaternion.identity) as GameObject).transform;
+        o = Instantiate(go, Vector3.zero, Quaternion.identity).transform;
 
         Segment segment = o.GetComponent<Segment>();
 

@@ -414,7 +414,7 @@ namespace MeldeRio
 				return;
 			}
 
-			leaderboard.Score =  (long)((score) * Math.Pow(10, leaderboard.ScoreFormatDecimalPlaces));
+			leaderboard.Score =  (long)(score * Math.Pow(10, leaderboard.ScoreFormatDecimalPlaces));
 			QueueLeaderboardUpdate(leaderboard);
 		}
 
@@ -432,7 +432,7 @@ namespace MeldeRio
 				return;
 			}
 
-			leaderboard.Score = (long)Math.Round((double)score * Math.Pow(10, leaderboard.ScoreFormatDecimalPlaces));
+			leaderboard.Score = (long)Math.Round(score * Math.Pow(10, leaderboard.ScoreFormatDecimalPlaces));
 			QueueLeaderboardUpdate(leaderboard);
 		}
 
@@ -564,11 +564,7 @@ namespace MeldeRio
 			{
 				var leaderboardScoreId = leaderboard.ScoreIds.Find(s => s.Platform == _mainPlatform);
 
-				string leaderboardId = string.Empty;
-
-				leaderboardId = leaderboardScoreId.Id;
-
-				Social.ReportScore(leaderboard.Score, leaderboardId, (bool success) =>
+				Social.ReportScore(leaderboard.Score, leaderboardScoreId.Id, (bool success) =>
 				{
 					if (success)
 						callback(true, string.Empty);
@@ -723,11 +719,7 @@ namespace MeldeRio
 			{
 				var baseScore = achievement.ScoreIds.Find(s => s.Platform == _mainPlatform);
 
-				string achievementId = string.Empty;
-
-				achievementId = baseScore.Id;
-
-				Social.ReportProgress(achievementId, achievement.PercentageComplete(), (bool success) =>
+				Social.ReportProgress(baseScore.Id, achievement.PercentageComplete(), (bool success) =>
 				{
 					callback(success, string.Empty);
 				});
